@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace ClassGeneratorGUI
+{
+    public partial class App : Application
+    {
+    }
+}
