@@ -117,18 +117,11 @@ namespace System.Management
         }
 
         /// <summary>
-        /// "Win32_Process" and "root\CIMV2:Win32_Process" name a class; "\\localhost\root\CIMV2" a
-        /// namespace, which gives null.
+        /// "Win32_Process" names a class; "\\localhost\root\CIMV2" a namespace, which gives null.
         /// </summary>
         private string PathClassName
         {
-            get
-            {
-                string path = this.m_Path.Path;
-                int colon = path.LastIndexOf(':');
-
-                return colon >= 0 ? path.Substring(colon + 1) : path.Contains('\\') ? null : path;
-            }
+            get { return this.m_Path.Path.Contains('\\') ? null : this.m_Path.Path; }
         }
 
         public void Get()
