@@ -1,3 +1,4 @@
+using System;
 using System.CodeDom;
 using System.CodeDom.Compiler;
 using System.Windows;
@@ -41,7 +42,8 @@ namespace ClassGeneratorGUI
             //Set the namespace to use a default namespace which everyone will see
             this.namespaceTextBox.Text = "WmiEntities";
 
-            // If the class list cannot be loaded, the window still opens with an empty list.
+            // If the class list cannot be loaded, the reason is shown and the window still opens
+            // with an empty list.
             try
             {
                 foreach (string s in this.m_Retriever.RetrieveAllClasses())
@@ -49,9 +51,9 @@ namespace ClassGeneratorGUI
                     this.classesListBox.Items.Add(s);
                 }
             }
-            catch
+            catch (Exception ex)
             { 
-            
+                MessageBox.Show(ex.Message);
             }
             
         }
@@ -115,10 +117,17 @@ namespace ClassGeneratorGUI
                     continue;
                 }
 
-                // Generate reads the metadata again itself; exceptions it throws are not caught
-                // here and end the loop.
-                gw.Generate(this.languageBox.Text, this.namespaceTextBox.Text, wmiClass, this.generationDirectory.Text);
-                sb.AppendLine("Generation of " + wmiClass + " succeeded.");
+                // Generate reads the metadata again itself; a class whose generation throws, for
+                // example into a missing directory, is reported and the others are still processed.
+                try
+                {
+                    gw.Generate(this.languageBox.Text, this.namespaceTextBox.Text, wmiClass, this.generationDirectory.Text);
+                    sb.AppendLine("Generation of " + wmiClass + " succeeded.");
+                }
+                catch (Exception ex)
+                {
+                    sb.AppendLine("Generation of " + wmiClass + " failed: " + ex.Message);
+                }
 
             }
 

@@ -65,11 +65,15 @@ namespace ClassGeneratorGUI
             {
                 // Querying meta_class returns class definitions rather than instances, so every
                 // class in the default namespace is listed.
-                ManagementObjectSearcher mos = new ManagementObjectSearcher("select * from meta_class");
+                using ManagementObjectSearcher mos = new ManagementObjectSearcher("select * from meta_class");
+                using ManagementObjectCollection classes = mos.Get();
 
-                foreach (ManagementClass wmiClass in mos.Get())
+                foreach (ManagementClass wmiClass in classes)
                 {
-                    collection.Add(wmiClass["__CLASS"].ToString());
+                    using (wmiClass)
+                    {
+                        collection.Add(wmiClass["__CLASS"].ToString());
+                    }
                 }
             }
             catch (Exception ex)
@@ -95,7 +99,7 @@ namespace ClassGeneratorGUI
             ManagementPath path = new ManagementPath(@"\\localhost\root\CIMV2");
 
             //step 2: Create a ManagementClass for the root path
-            ManagementClass wmiClass = new ManagementClass(path);
+            using ManagementClass wmiClass = new ManagementClass(path);
 
             EnumerationOptions enumOpt = new EnumerationOptions();
             // Shallow enumeration returns only direct subclasses of the root, not the whole
@@ -103,9 +107,14 @@ namespace ClassGeneratorGUI
             enumOpt.EnumerateDeep = false;
 
             //step 3: Invoke GetSubClasses method with shallow enumeration
-            foreach (ManagementObject objMgtClass in wmiClass.GetSubclasses(enumOpt))
+            using ManagementObjectCollection subclasses = wmiClass.GetSubclasses(enumOpt);
+
+            foreach (ManagementObject objMgtClass in subclasses)
             {
-                collection.Add(System.Convert.ToString(objMgtClass["__Class"]));
+                using (objMgtClass)
+                {
+                    collection.Add(System.Convert.ToString(objMgtClass["__Class"]));
+                }
             }
 
             return from c in collection

@@ -60,7 +60,7 @@ namespace System.Management
         public bool IsArray { get; }
     }
 
-    public class ManagementObjectCollection : IEnumerable
+    public class ManagementObjectCollection : IEnumerable, IDisposable
     {
         private readonly IEnumerable m_Objects;
 
@@ -73,9 +73,16 @@ namespace System.Management
         {
             return this.m_Objects.GetEnumerator();
         }
+
+        /// <summary>
+        /// The stand-in holds no WMI handle, so there is nothing to release.
+        /// </summary>
+        public void Dispose()
+        {
+        }
     }
 
-    public class ManagementObject
+    public class ManagementObject : IDisposable
     {
         internal string ClassName;
 
@@ -97,6 +104,13 @@ namespace System.Management
 
                 return this.ClassName;
             }
+        }
+
+        /// <summary>
+        /// The stand-in holds no WMI handle, so there is nothing to release.
+        /// </summary>
+        public void Dispose()
+        {
         }
     }
 
@@ -155,7 +169,7 @@ namespace System.Management
         }
     }
 
-    public class ManagementObjectSearcher
+    public class ManagementObjectSearcher : IDisposable
     {
         private readonly string m_Query;
 
@@ -175,6 +189,13 @@ namespace System.Management
             }
 
             return new ManagementObjectCollection(Repository.Load().Values.ToList());
+        }
+
+        /// <summary>
+        /// The stand-in holds no WMI handle, so there is nothing to release.
+        /// </summary>
+        public void Dispose()
+        {
         }
     }
 
