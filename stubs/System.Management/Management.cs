@@ -1,7 +1,7 @@
 // Stand-in for the Windows WMI service, which runs only on Windows: the members of System.Management
 // that the program and the generator call, answered from the MOF file named by the environment
-// variable WMI_REPOSITORY, read on each call. Only the tests compile it; the program uses the real
-// package.
+// variable WMI_REPOSITORY, read on each call. It holds no handle, so Dispose releases nothing. Only the
+// tests compile it; the program uses the real package.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -74,9 +74,6 @@ namespace System.Management
             return this.m_Objects.GetEnumerator();
         }
 
-        /// <summary>
-        /// The stand-in holds no WMI handle, so there is nothing to release.
-        /// </summary>
         public void Dispose()
         {
         }
@@ -106,9 +103,6 @@ namespace System.Management
             }
         }
 
-        /// <summary>
-        /// The stand-in holds no WMI handle, so there is nothing to release.
-        /// </summary>
         public void Dispose()
         {
         }
@@ -191,9 +185,6 @@ namespace System.Management
             return new ManagementObjectCollection(Repository.Load().Values.ToList());
         }
 
-        /// <summary>
-        /// The stand-in holds no WMI handle, so there is nothing to release.
-        /// </summary>
         public void Dispose()
         {
         }
